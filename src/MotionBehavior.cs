@@ -30,6 +30,8 @@ public class MotionBehavior : MonoBehaviour {
 		}
 		if(renderer.isVisible == true  && firtsTimeVisibled == false){
 			firtsTimeVisibled = true;
+			// Seen again after it came back ahead, it scores again when passed.
+			given = false;
 		}
 		if(renderer.isVisible == false){
 			// A piece is recycled only after it was seen and then left view behind the hero.
@@ -86,6 +88,11 @@ public class MotionBehavior : MonoBehaviour {
 			objects[i].transform.position = new Vector2(lastPos - 0.1f +
 			      (pos1* objects[i].transform.localScale.x/100) 
 					, objects[i].transform.position.y);
+			// The next piece of this kind goes after this one.
+			lastPos = objects[i].transform.position.x;
+			if(mode == Mode.Terrain) tb.lastTerrainPos = lastPos;
+			if(mode == Mode.Top) tb.lastTopPos = lastPos;
+			if(mode == Mode.Back) tb.lastBackPos = lastPos;
 
 			for(int w = 0; w < objects[i].transform.childCount; w++){
 				objects[i].transform.GetChild(w).gameObject.SetActive(false);
