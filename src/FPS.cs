@@ -9,7 +9,7 @@ public class FPS : MonoBehaviour {
     // Use this for initialization
     void Start()
     {
-        timeA = Time.timeSinceLevelLoad;
+        timeA = Time.time;
         DontDestroyOnLoad(this);
     }
 
@@ -18,7 +18,7 @@ public class FPS : MonoBehaviour {
     {
 
         // Counts frames in one-second windows, and lastFPS shows the previous window.
-        if (Time.timeSinceLevelLoad - timeA <= 1)
+        if (Time.time - timeA <= 1)
         {
             fps++;
         }
@@ -26,7 +26,7 @@ public class FPS : MonoBehaviour {
         {
             // The +1 counts the frame that closes the window.
             lastFPS = fps + 1;
-            timeA = Time.timeSinceLevelLoad;
+            timeA = Time.time;
             fps = 0;
         }
     }

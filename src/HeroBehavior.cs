@@ -134,7 +134,7 @@ public class HeroBehavior : MonoBehaviour {
 				audio.PlayOneShot(soundDead);
 			if(effectDead != null)
 				Instantiate(effectDead, new Vector3(transform.position.x, transform.position.y, -2), Quaternion.identity);
-			if(coll.gameObject.tag == "Column") coll.collider.enabled = false;
+			if(coll.gameObject.tag == "Column") coll.enabled = false;
 			}
 		}else{
 			if(animAttack != null){

@@ -17,7 +17,6 @@ namespace UnityEngine {
 		public static void Frame (bool tap = false, float dt = 1 / 60f) {
 			Time.deltaTime = dt * Time.timeScale;
 			Time.time += Time.deltaTime;
-			Time.timeSinceLevelLoad += Time.deltaTime;
 			Time.realtimeSinceStartup += dt;
 			Input.tap = tap;
 			foreach (MonoBehaviour b in Running<MonoBehaviour>()) if (!b.started) { b.started = true; Call(b, "Start"); }
@@ -44,7 +43,6 @@ namespace UnityEngine {
 		public static void Load () {
 			scene.RemoveAll(g => !g.kept);
 			Application.levelRequested = null;
-			Time.timeSinceLevelLoad = 0;
 		}
 
 		// A new start: no scene, time, prefs or pending work.
@@ -134,7 +132,6 @@ namespace UnityEngine {
 		public string tag => gameObject.tag;
 		public AudioSource audio => GetComponent<AudioSource>();
 		public Renderer renderer => GetComponent<Renderer>();
-		public Collider2D collider => GetComponent<Collider2D>();
 		public T GetComponent<T> () where T : Component => gameObject.GetComponent<T>();
 		public T GetComponentInChildren<T> () where T : Component => gameObject.GetComponentInChildren<T>();
 	}
@@ -243,7 +240,7 @@ namespace UnityEngine {
 	}
 
 	public static class Time {
-		public static float time, deltaTime, timeSinceLevelLoad, realtimeSinceStartup, timeScale = 1;
+		public static float time, deltaTime, realtimeSinceStartup, timeScale = 1;
 	}
 
 	public static class Input {
