@@ -19,9 +19,8 @@ public class MotionBehavior : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		if(speed > 0){
-		// mode == 0 is Mode.Collider. Each collider scores one point once, and crystals and chests
-		// never score.
-		if(transform.position.x < tb.hero.transform.position.x && given == false && mode == 0 && tag != "Crystall" && tag != "Chest"){
+		// Each collider scores one point once, and crystals and chests never score.
+		if(transform.position.x < tb.hero.transform.position.x && given == false && mode == Mode.Collider && tag != "Crystall" && tag != "Chest"){
 			HeroBehavior hb = tb.hero.GetComponent<HeroBehavior>();
 			if(hb.soundLoose != null && hb.soundLoose.isReadyToPlay)
 			tb.hero.audio.PlayOneShot (hb.soundLoose);
