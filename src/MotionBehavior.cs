@@ -8,7 +8,7 @@ public class MotionBehavior : MonoBehaviour {
 	public enum Mode{Collider, Terrain, Top, Back};
 	public Mode mode;
 	public TerrainBehavior tb;
-	private bool firtsTimeVisibled = false;
+	private bool firstTimeVisible = false;
 	public float speed {get{return tb.speed;}}
 	private bool given = false;
 	// Use this for initialization
@@ -27,20 +27,20 @@ public class MotionBehavior : MonoBehaviour {
 			tb.points ++ ;
 			given = true;
 		}
-		if(renderer.isVisible == true  && firtsTimeVisibled == false){
-			firtsTimeVisibled = true;
+		if(renderer.isVisible == true  && firstTimeVisible == false){
+			firstTimeVisible = true;
 			// Seen again after it came back ahead, it scores again when passed.
 			given = false;
 		}
 		if(renderer.isVisible == false){
 			// A piece is recycled only after it was seen and then left view behind the hero.
-			if (transform.position.x < tb.hero.transform.position.x  && firtsTimeVisibled == true){
+			if (transform.position.x < tb.hero.transform.position.x  && firstTimeVisible == true){
 				List<GameObject> obj = new List<GameObject>();
 				
 				switch(mode){
 				case Mode.Collider:
 				// Reset so the collider is queued again only after it is next seen.
-				firtsTimeVisibled = false;
+				firstTimeVisible = false;
 				if(!tb.unrenderedColliders.Contains(gameObject))tb.unrenderedColliders.Add (gameObject);
 				break;
 				case Mode.Terrain:
