@@ -80,12 +80,11 @@ public class MotionBehavior : MonoBehaviour {
 				break;		
 			}					
 			int i = Random.Range(0,objects.Count);
-			SpriteRenderer sr1 = objects[i].GetComponent<SpriteRenderer>();
-			float pos1 = sr1.sprite.textureRect.width;
+			float width = objects[i].GetComponent<SpriteRenderer>().sprite.textureRect.width;
 			// Width in pixels/100 converts the sprite to units, and the 0.1 overlaps the previous
 			// piece. For example, width 512 at scale 1 places the piece at lastPos + 5.02.
 			objects[i].transform.position = new Vector2(lastPos - 0.1f +
-			      (pos1* objects[i].transform.localScale.x/100) 
+			      (width* objects[i].transform.localScale.x/100) 
 					, objects[i].transform.position.y);
 			// The next piece of this kind goes after this one.
 			lastPos = objects[i].transform.position.x;
