@@ -170,7 +170,7 @@ public class FacebookLogin : MonoBehaviour
         }
 
         profile = Util.DeserializeJSONProfile(result.Text);
-        GameStateManager.Username = (string)profile["first_name"];
+        GameStateManager.Username = profile["first_name"];
         friends = Util.DeserializeJSONFriends(result.Text);
         NameUser.text = GameStateManager.Username;
         NameUser.Commit();              
