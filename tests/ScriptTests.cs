@@ -1,8 +1,8 @@
 using UnityEngine;
 using Xunit;
 
-public class JobTests {
-	public JobTests () {
+public class ScriptTests {
+	public ScriptTests () {
 		Engine.Reset();
 	}
 
